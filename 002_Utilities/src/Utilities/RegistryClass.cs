@@ -1,0 +1,9 @@
+using Microsoft.Win32;
+using System.Windows.Forms;
+
+namespace Utilities
+{
+    public class RegistryClass
+    {
+    }
+}
