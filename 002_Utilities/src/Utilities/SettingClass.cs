@@ -173,8 +173,8 @@ namespace Utilities
             // Two unparsable strings compare as equal. If only one is unparsable, the parsable one
             // is treated as newer.
             if (!match1.Success && !match2.Success) return 0;
-            if (!match1.Success) return 1;
-            if (!match2.Success) return -1;
+            if (!match1.Success) return -1;
+            if (!match2.Success) return 1;
 
             for (int i = 0; i < 4; i++)
             {
