@@ -14,10 +14,22 @@ namespace Tests
     {
         public string Temp { get; } = Path.Combine(Path.GetTempPath(), "velrevan-test-" + Guid.NewGuid().ToString("N"));
 
+        /// <summary>
+        /// リポジトリのルート (tests/bin の二つ上)
+        /// </summary>
+        public static string Root => Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", ".."));
+
+        /// <summary>
+        /// SqlLocalDB ユーティリティのスタブ
+        /// </summary>
+        public static string SqlLocalDB => Path.Combine(Root, "stubs", "SqlLocalDB", "SqlLocalDB");
+
         public TestEnv()
         {
             Clean();
             Directory.CreateDirectory(Temp);
+            // スタブのインスタンスはこのテストのフォルダに置く
+            Environment.SetEnvironmentVariable("SQLLOCALDB_STUB_DIR", Temp);
         }
 
         /// <summary>
@@ -27,7 +39,7 @@ namespace Tests
         {
             Directory.CreateDirectory(SettingClass.ProdDir);
             File.WriteAllText(SettingClass.FilePath, "<?xml version=\"1.0\"?><SettingClass><ProgramPath>" + programPath + "</ProgramPath>"
-                + "<Database><SqlLocalDB>" + sqlLocalDB + "</SqlLocalDB></Database></SettingClass>");
+                + "<Splash><FirstOnly>true</FirstOnly></Splash><Database><SqlLocalDB>" + sqlLocalDB + "</SqlLocalDB></Database></SettingClass>");
         }
 
         /// <summary>

@@ -8,9 +8,9 @@ namespace VELREVAN_Appli
 	static class Program
 	{
 		public static Boolean  IsDebug = false;
+		public static SettingClass Settings { get; set; } = new SettingClass();
 		public static SqlClass MasterSql { get; set; }  = new SqlClass(Settings, true);
 		public static SqlClass LocalSql  { get; set; }  = new SqlClass(Settings, false);
-		public static SettingClass Settings { get; set; } = new SettingClass();
 		public static String      Title { get { return Application.ProductName; } }
 		public static Form        ActiveForm { get { return form; } }
 		private static Form       form = null;
@@ -33,6 +33,8 @@ namespace VELREVAN_Appli
 					try { Microsoft.VisualBasic.Interaction.AppActivate(String.Format("{0}  - Version", Title)); } catch { }
 					ShowMessage(String.Format("「{0}」の多重起動は出来ません。", Title), Title, MessageBoxButtons.OK, MessageBoxIcon.Exclamation); return;
 				}
+				AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
+				Application.ThreadException += Application_ThreadException;
 				Application.EnableVisualStyles();
 				Application.SetCompatibleTextRenderingDefault(false);
 				Application.Run(form = new MainForm());

@@ -64,42 +64,42 @@ namespace Utilities
 
         #region Scalar
 
-        public string ExecuteScalarString(string sql)
+        public string ExecuteScalarString(string sql, params SqlParameter[] parameters)
         {
             var conn = connStr;
-            return ExecuteScalarString(conn, sql);
+            return ExecuteScalarString(conn, sql, parameters);
         }
 
-        public string ExecuteScalarString(string conn, string sql)
+        public string ExecuteScalarString(string conn, string sql, params SqlParameter[] parameters)
         {
-            var obj = ExecuteScalar(conn, sql);
+            var obj = ExecuteScalar(conn, sql, parameters);
             // A failed query and a NULL result both come back as an empty string, so the two
             // cannot be told apart.
             return obj is null ? string.Empty : obj.ToString();
         }
 
-        public long ExecuteScalarNumber(string sql)
+        public long ExecuteScalarNumber(string sql, params SqlParameter[] parameters)
         {
             var conn = connStr;
-            return ExecuteScalarNumber(conn, sql);
+            return ExecuteScalarNumber(conn, sql, parameters);
         }
 
-        public long ExecuteScalarNumber(string conn, string sql)
+        public long ExecuteScalarNumber(string conn, string sql, params SqlParameter[] parameters)
         {
-            var str = ExecuteScalar(conn, sql);
+            var str = ExecuteScalar(conn, sql, parameters);
             // Returns -1 when the query failed or returned NULL. A non-numeric value gives 0.
             if (str is null) return -1;
             long.TryParse(str.ToString(), out var lng);
             return lng;
         }
 
-        public object ExecuteScalar(string sql)
+        public object ExecuteScalar(string sql, params SqlParameter[] parameters)
         {
             var conn = connStr;
-            return ExecuteScalar(conn, sql);
+            return ExecuteScalar(conn, sql, parameters);
         }
 
-        public object ExecuteScalar(string conn, string sql)
+        public object ExecuteScalar(string conn, string sql, params SqlParameter[] parameters)
         {
             using var sqlConn = new SqlConnection(conn);
             using var sqlCmd = sqlConn.CreateCommand();
@@ -108,6 +108,7 @@ namespace Utilities
                 sqlConn.Open();
                 sqlCmd.CommandText = sql;
                 sqlCmd.CommandTimeout = Timeout;
+                sqlCmd.Parameters.AddRange(parameters);
                 // Any connection or query error is swallowed and reported as null.
                 return sqlCmd.ExecuteScalar();
             }
@@ -125,13 +126,13 @@ namespace Utilities
 
         #region NonQuery
 
-        public int ExecuteNonQuery(string sql)
+        public int ExecuteNonQuery(string sql, params SqlParameter[] parameters)
         {
             var conn = connStr;
-            return ExecuteNonQuery(conn, sql);
+            return ExecuteNonQuery(conn, sql, parameters);
         }
 
-        public int ExecuteNonQuery(string conn, string sql)
+        public int ExecuteNonQuery(string conn, string sql, params SqlParameter[] parameters)
         {
             using var sqlConn = new SqlConnection(conn);
             using var sqlCmd = sqlConn.CreateCommand();
@@ -140,6 +141,7 @@ namespace Utilities
                 sqlConn.Open();
                 sqlCmd.CommandText = sql;
                 sqlCmd.CommandTimeout = Timeout;
+                sqlCmd.Parameters.AddRange(parameters);
                 // Returns the affected row count, or -1 on any error. The -1 can also be a normal
                 // count for statements that report no rows.
                 return sqlCmd.ExecuteNonQuery();
@@ -158,13 +160,13 @@ namespace Utilities
 
         #region Fill
 
-        public DataTable SqlDataAdapterFill(string sql)
+        public DataTable SqlDataAdapterFill(string sql, params SqlParameter[] parameters)
         {
             var conn = connStr;
-            return SqlDataAdapterFill(conn, sql);
+            return SqlDataAdapterFill(conn, sql, parameters);
         }
 
-        public DataTable SqlDataAdapterFill(string conn, string sql)
+        public DataTable SqlDataAdapterFill(string conn, string sql, params SqlParameter[] parameters)
         {
             using var sqlConn = new SqlConnection(conn);
             using var sqlCmd = sqlConn.CreateCommand();
@@ -173,6 +175,7 @@ namespace Utilities
                 sqlConn.Open();
                 sqlCmd.CommandText = sql;
                 sqlCmd.CommandTimeout = Timeout;
+                sqlCmd.Parameters.AddRange(parameters);
 
                 var da = new SqlDataAdapter(sqlCmd);
                 var dt = new DataTable();

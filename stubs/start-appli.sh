@@ -1,0 +1,34 @@
+#!/usr/bin/env bash
+# 起動スクリプト (Mono): VELREVAN_Appli.exe を起動する。
+# - 未ビルドならビルドする。
+# - Settings.xml がなければ、SqlLocalDB のスタブ (stubs/SqlLocalDB/SqlLocalDB) を指す Settings.xml を書く
+#   (Mono では ProgramFilesX86 が空で、Settings.xml のない初回の SettingClass を作れないため)。
+# - インストーラーが済んでいなければ stubs/InstallerHost で Install を実行し、共通フォルダを用意する
+#   (Mono では ACL を設定できず、Install は共通フォルダを作り切れないため)。
+set -euo pipefail
+root=$(cd "$(dirname "$0")/.." && pwd)
+export MONO_IOMAP=all
+
+[ -f "$root/out/VELREVAN_Appli.exe" ] || dotnet build "$root/VELREVAN.slnx" -nologo -v q
+
+prod="${XDG_DATA_HOME:-$HOME/.local/share}/fenroria/ヤフオク!落札相場レポートアプリ"
+if [ ! -f "$prod/Settings.xml" ]; then
+  mkdir -p "$prod"
+  cat > "$prod/Settings.xml" <<XML
+<?xml version="1.0" encoding="utf-8"?>
+<SettingClass>
+  <Database>
+    <SqlLocalDB>$root/stubs/SqlLocalDB/SqlLocalDB</SqlLocalDB>
+  </Database>
+</SettingClass>
+XML
+fi
+
+common="/usr/share/fenroria/ヤフオク!落札相場レポートアプリ"
+if [ ! -d "$common" ]; then
+  # 画面なしで実行し、メッセージは ErrorList として表示する
+  env -u DISPLAY mono "$root/stubs/InstallerHost/bin/InstallerHost.exe" Install "/dir=$root/out" || true
+  mkdir -p "$common"
+fi
+
+exec mono "$root/out/VELREVAN_Appli.exe" "$@"
