@@ -49,13 +49,22 @@ namespace Tests
         }
 
         [Fact]
-        public void SettingClass_DeleteFile_RemovesProductAndEmptyCompanyFolder()
+        public void SettingClass_DeleteFile_RemovesProductAndOnlyEmptyCompanyFolder()
         {
             using var env = new TestEnv();
             TestEnv.WriteSettings();
 
             Assert.Equal(2, SettingClass.DeleteFile());
             Assert.False(Directory.Exists(SettingClass.CompDir));
+
+            // 同じ会社の別の製品があるときは会社のフォルダを残す
+            TestEnv.WriteSettings();
+            var other = Path.Combine(SettingClass.CompDir, "OtherProduct");
+            Directory.CreateDirectory(other);
+
+            Assert.Equal(1, SettingClass.DeleteFile());
+            Assert.False(Directory.Exists(SettingClass.ProdDir));
+            Assert.True(Directory.Exists(other));
         }
 
         [Fact]

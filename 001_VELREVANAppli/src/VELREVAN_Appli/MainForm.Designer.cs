@@ -31,6 +31,7 @@ namespace VELREVAN_Appli
 			this.menuStrip = new System.Windows.Forms.MenuStrip();
 			this.fileMenu = new System.Windows.Forms.ToolStripMenuItem();
 			this.licenseFileMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.uninstMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.exitMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.licenseGroupBox = new System.Windows.Forms.GroupBox();
 			this.licenseLabel = new System.Windows.Forms.Label();
@@ -57,6 +58,7 @@ namespace VELREVAN_Appli
 			// 
 			this.fileMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
 			this.licenseFileMenuItem,
+			this.uninstMenuItem,
 			this.exitMenuItem});
 			this.fileMenu.Name = "fileMenu";
 			this.fileMenu.Size = new System.Drawing.Size(85, 20);
@@ -68,6 +70,13 @@ namespace VELREVAN_Appli
 			this.licenseFileMenuItem.Size = new System.Drawing.Size(220, 22);
 			this.licenseFileMenuItem.Text = "ライセンス情報の出力(&L)";
 			this.licenseFileMenuItem.Click += new System.EventHandler(this.licenseFileMenuItem_Click);
+			// 
+			// uninstMenuItem
+			// 
+			this.uninstMenuItem.Name = "uninstMenuItem";
+			this.uninstMenuItem.Size = new System.Drawing.Size(220, 22);
+			this.uninstMenuItem.Text = "アンインストール(&U)";
+			this.uninstMenuItem.Click += new System.EventHandler(this.uninstMenuItem_Click);
 			// 
 			// exitMenuItem
 			// 
@@ -168,6 +177,7 @@ namespace VELREVAN_Appli
 		private System.Windows.Forms.MenuStrip menuStrip;
 		private System.Windows.Forms.ToolStripMenuItem fileMenu;
 		private System.Windows.Forms.ToolStripMenuItem licenseFileMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem uninstMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem exitMenuItem;
 		private System.Windows.Forms.GroupBox licenseGroupBox;
 		internal System.Windows.Forms.Label licenseLabel;

@@ -93,6 +93,14 @@ namespace VELREVAN_Appli
 			statusLabel.Text = WriteLicenseFile();
 		}
 
+		private void uninstMenuItem_Click(object sender, EventArgs e)
+		{
+			// このユーザーのデータを削除して終了する (アンインストーラを自動で実行)
+			if (ShowMessage("このユーザーのデータベースとフォルダを削除して、終了します。よろしいですか？", MessageBoxIcon.Question, MessageBoxButtons.YesNo) != DialogResult.Yes) return;
+			CommonClass.StartUninst(Application.StartupPath);
+			Close();
+		}
+
 		private void exitMenuItem_Click(object sender, EventArgs e)
 		{
 			Close();

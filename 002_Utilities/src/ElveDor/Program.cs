@@ -11,10 +11,10 @@ namespace ElveDor
         public static bool IsDebug = false;
         private static Form form = null;
         public static string Title => string.Format("{0}  - {1}", SettingClass.ProdName, "アンインストーラ");
+        public static SettingClass Settings { get; set; } = new SettingClass();
         public static SqlClass MasterSql { get; set; } = new SqlClass(Settings, true);
         public static SqlClass LocalSql { get; set; } = new SqlClass(Settings, false);
         public static Form ActiveForm => form;
-        public static SettingClass Settings { get; set; } = new SettingClass();
 
         /// <summary>
         /// アプリケーションのメイン エントリ ポイントです。
@@ -38,6 +38,8 @@ namespace ElveDor
 
                 bool auto = string.Equals(args == null || args.Length < 1 ? string.Empty : args[0], CipherClass.Encrypt("auto", 7));
 
+                AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
+                Application.ThreadException += Application_ThreadException;
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
 

@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# 起動スクリプト (Mono): VELREVAN_Appli.exe を起動する。
+# 起動スクリプト (Mono): VELREVAN_Appli.exe を起動する (引数 uninst のときは VELREVAN-Uninst.exe)。
 # - 未ビルドならビルドする。
 # - Settings.xml がなければ、SqlLocalDB のスタブ (stubs/SqlLocalDB/SqlLocalDB) を指す Settings.xml を書く
 #   (Mono では ProgramFilesX86 が空で、Settings.xml のない初回の SettingClass を作れないため)。
@@ -31,4 +31,7 @@ if [ ! -d "$common" ]; then
   mkdir -p "$common"
 fi
 
-exec mono "$root/out/VELREVAN_Appli.exe" "$@"
+if [ "${1:-}" = uninst ]; then
+  exec mono "$root/out/VELREVAN-Uninst.exe"
+fi
+exec mono "$root/out/VELREVAN_Appli.exe"
