@@ -3,6 +3,7 @@
 # - 未ビルドならビルドする。
 # - Settings.xml がなければ、SqlLocalDB のスタブ (stubs/SqlLocalDB/SqlLocalDB) を指す Settings.xml を書く
 #   (Mono では ProgramFilesX86 が空で、Settings.xml のない初回の SettingClass を作れないため)。
+# - オークションサイトの代役 (stubs/AuctionSite) を起動し、VELREVAN_SITE をそこに向ける。
 # - インストーラーが済んでいなければ stubs/InstallerHost で Install を実行し、共通フォルダを用意する
 #   (Mono では ACL を設定できず、Install は共通フォルダを作り切れないため)。
 set -euo pipefail
@@ -34,4 +35,14 @@ fi
 if [ "${1:-}" = uninst ]; then
   exec mono "$root/out/VELREVAN-Uninst.exe"
 fi
-exec mono "$root/out/VELREVAN_Appli.exe"
+
+# オークションサイトの代役を起動し、VELREVAN_SITE でそこへ向ける (要求の記録は velrevan-site.log)
+if [ -z "${VELREVAN_SITE:-}" ]; then
+  port="${VELREVAN_SITE_PORT:-8631}"
+  python3 "$root/stubs/AuctionSite/server.py" --port "$port" 2>>"${TMPDIR:-/tmp}/velrevan-site.log" &
+  site=$!
+  trap 'kill $site 2>/dev/null' EXIT
+  export VELREVAN_SITE="http://127.0.0.1:$port/"
+  sleep 1
+fi
+mono "$root/out/VELREVAN_Appli.exe"

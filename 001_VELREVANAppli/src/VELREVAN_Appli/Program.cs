@@ -33,6 +33,7 @@ namespace VELREVAN_Appli
 					try { Microsoft.VisualBasic.Interaction.AppActivate(String.Format("{0}  - Version", Title)); } catch { }
 					ShowMessage(String.Format("「{0}」の多重起動は出来ません。", Title), Title, MessageBoxButtons.OK, MessageBoxIcon.Exclamation); return;
 				}
+				ExWebClient.SetSite(Environment.GetEnvironmentVariable("VELREVAN_SITE"));
 				AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
 				Application.ThreadException += Application_ThreadException;
 				Application.EnableVisualStyles();
