@@ -33,12 +33,14 @@ namespace Tests
         }
 
         /// <summary>
-        /// 現在のユーザーの Settings.xml を書く (Mono では Settings.xml がないと SettingClass を作れない)
+        /// 現在のユーザーの Settings.xml を書く (Mono では Settings.xml がないと SettingClass を作れない)。
+        /// 通知とビープは切る (Mono では表示した通知アイコンの後始末がテストの終了を妨げる)
         /// </summary>
         public static void WriteSettings(string sqlLocalDB = "SqlLocalDB", string programPath = "")
         {
             Directory.CreateDirectory(SettingClass.ProdDir);
             File.WriteAllText(SettingClass.FilePath, "<?xml version=\"1.0\"?><SettingClass><ProgramPath>" + programPath + "</ProgramPath>"
+                + "<Version>" + System.Windows.Forms.Application.ProductVersion + "</Version><ShowNotify>false</ShowNotify><SoundBeep>false</SoundBeep>"
                 + "<Splash><FirstOnly>true</FirstOnly></Splash><Database><SqlLocalDB>" + sqlLocalDB + "</SqlLocalDB></Database></SettingClass>");
         }
 

@@ -33,8 +33,8 @@ namespace Utilities
 
         private string GetStringValue(string line)
         {
-            string[] parts = line.Split(':');
-            // Only the text after the first colon is kept, so a value containing ':' is cut short.
+            // Everything after the first colon is the value, so a time such as 21:30:00 stays whole.
+            string[] parts = line.Split(new[] { ':' }, 2);
             if (parts.Length <= 1) return string.Empty;
             return parts[1].Trim();
         }
