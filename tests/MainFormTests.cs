@@ -23,13 +23,9 @@ namespace Tests
         public void Start_LoadsSettingsPreparesInstanceAndShowsTrialOfNewUser()
         {
             using var env = new TestEnv();
-            TestEnv.WriteSettings(TestEnv.SqlLocalDB);
-            TestEnv.CreateCommonDir();
 
-            using (var form = new MainForm())
+            using (var form = Start())
             {
-                form.Show();
-
                 Assert.Equal(TestEnv.SqlLocalDB, Program.Settings.SqlLocalDB);
                 Assert.True(Directory.Exists(Path.Combine(env.Temp, "instances", Program.Settings.Instance)));
                 Assert.StartsWith("[試用版]", form.licenseLabel.Text);

@@ -324,7 +324,7 @@ namespace VELREVAN_Appli
 		/// <summary>
 		/// パラメータ (日付は SQL Server の範囲に収める)
 		/// </summary>
-		internal static SqlParameter GetParameter(string name, object value)
+		private static SqlParameter GetParameter(string name, object value)
 		{
 			if (value is DateTime date) value = SqlClass.GetDateTime(date);
 			return new SqlParameter("@" + name, value ?? DBNull.Value);
