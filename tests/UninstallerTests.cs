@@ -42,6 +42,20 @@ namespace Tests
         }
 
         [Fact]
+        public void FromProgram_StartsUninstallerOfProgramFolderInAutoMode()
+        {
+            using var env = new TestEnv();
+            // 共通ファイルのプログラムのパス (env.Temp) にはアンインストーラがない
+            var instance = PrepareUser(env);
+
+            CommonClass.StartUninst(Path.Combine(TestEnv.Root, "out"));
+
+            Assert.False(Directory.Exists(SettingClass.ProdDir));
+            Assert.False(File.Exists(CommonClass.FilePath));
+            Assert.False(Directory.Exists(instance));
+        }
+
+        [Fact]
         public void Cancel_RemovesNothing()
         {
             using var env = new TestEnv();

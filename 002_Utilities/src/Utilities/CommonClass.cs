@@ -135,11 +135,11 @@ namespace Utilities
         /// </summary>
         public static int StartUninst(string dir)
         {
-            Process process = new Process()
+            using Process process = new Process()
             {
                 StartInfo =
                 {
-                    FileName = CommonClass.Deserialize().UninstPath,
+                    FileName = Path.Combine(dir, UninstName),
                     Arguments = CipherClass.Encrypt("auto", 7),
                 }
             };
