@@ -120,6 +120,7 @@ namespace Tests
             common.Serialize();
 
             Assert.False(CommonClass.CheckUser());
+            Assert.Contains(new UserClass(Environment.UserName), new HashSet<UserClass> { CommonClass.Deserialize().UserData });
             Assert.False(CommonClass.CheckKeyHash("hash1"));
             Assert.True(CommonClass.CheckKeyHash("hash2"));
         }

@@ -34,11 +34,11 @@ namespace Utilities
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return StringComparer.CurrentCulture.GetHashCode(this.UserName ?? string.Empty);
         }
         public override string ToString()
         {
-            return string.Format("{0}({1})", this.UserName, this.KeyHash);
+            return string.Format("{0}({1})", this.UserName, string.Join(",", this.KeyHash));
         }
     }
 }
