@@ -133,6 +133,8 @@ namespace Tests
             var second = GetBytes((Bitmap)solver.GetImage());
 
             Assert.NotEqual(first, second);
+            // カラーは 32bpp の画像で返る
+            Assert.Equal(PixelFormat.Format32bppArgb, solver.GetColorImage().PixelFormat);
         }
 
         private static byte[] GetBytes(Bitmap bitmap)

@@ -18,6 +18,7 @@ namespace Utilities
 		private static int kWaveGrid  = 300;
 
 		private Bitmap	bitmap;
+		private Bitmap	colorBitmap;
 		private bool    invColor;
 		private bool    isGray = true;
 		private int		brightValue = 64;
@@ -225,8 +226,9 @@ namespace Utilities
 			float fadeRange = (stepMax - stepCount);
 			float fade = Math.Max(0f, Math.Min(1f, fadeRange / fadeOutStart));
 
-			// ビットマップ操作
-			BitmapData destData = bitmap.LockBits(
+			// ビットマップ操作 (カラーは 32bpp のビットマップに描く)
+			if (colorBitmap == null) colorBitmap = new Bitmap(bitmap.Width, bitmap.Height, PixelFormat.Format32bppArgb);
+			BitmapData destData = colorBitmap.LockBits(
 				new Rectangle(0, 0, bitmap.Width, bitmap.Height),
 				ImageLockMode.ReadWrite,
 				PixelFormat.Format32bppArgb);
@@ -251,9 +253,9 @@ namespace Utilities
 
 			// ビットマップを書き込んで終了
 			Marshal.Copy(imageBytes, 0, destData.Scan0, imageBytes.Length);
-			bitmap.UnlockBits(destData);
+			colorBitmap.UnlockBits(destData);
 
-			return bitmap;
+			return colorBitmap;
 		}
 	}
 }

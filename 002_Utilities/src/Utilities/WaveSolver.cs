@@ -10,6 +10,7 @@ namespace Utilities
     public class WaveSolver
     {
         private Bitmap bitmap;
+        private Bitmap colorBitmap;
         private bool invColor;
         private int stepCount;
         private float mul;
@@ -194,7 +195,9 @@ namespace Utilities
             //显示
             float fadeOut = (float)Math.Max(0, Math.Min(1.0f, (stepMax - stepCount) / 100.0f));
 
-            BitmapData bd = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            // カラーは 32bpp のビットマップに描く (8bpp のグレーのパレットには色が残らない)
+            if (colorBitmap == null) colorBitmap = new Bitmap(bitmap.Width, bitmap.Height, PixelFormat.Format32bppArgb);
+            BitmapData bd = colorBitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
             var bits = new byte[bitmap.Width * bitmap.Height * 4];
             Marshal.Copy(bd.Scan0, bits, 0, bits.Length);
             int d = (kWaveGrid * kWaveGrid) / 4;
@@ -216,9 +219,9 @@ namespace Utilities
             }
 
             Marshal.Copy(bits, 0, bd.Scan0, bits.Length);
-            bitmap.UnlockBits(bd);
+            colorBitmap.UnlockBits(bd);
 
-            return bitmap;
+            return colorBitmap;
         }
     }
 }
