@@ -192,7 +192,7 @@ namespace Utilities
         /// </summary>
         public int CheckFile(VoidDelegate del, bool reboot)
         {
-            var dlg = new OpenFileDialog();
+            using var dlg = new OpenFileDialog();
             var path = Database.SqlLocalDB;
             // Returns 1 when the configured utility path already exists, so neither the message
             // nor the dialog is shown.
