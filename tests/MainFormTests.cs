@@ -149,7 +149,9 @@ namespace Tests
             var items = form.categoryComboBox.Items.Cast<CategoryData>().ToList();
             Assert.Contains(items, x => x.ID == 23180 && x.FullName == "すべてのオークション > ファッション > 時計 > 腕時計");
             Assert.Equal(23176, items.Single(x => x.ID == 23180).ParentID);
-            Assert.Equal("カテゴリを 5 件取得しました。", form.statusLabel.Text);
+            // 区切りのない最上位の行も親なしで加わる
+            Assert.Equal(0, items.Single(x => x.ID == 2084).ParentID);
+            Assert.Equal("カテゴリを 6 件取得しました。", form.statusLabel.Text);
         }
 
         /// <summary>
@@ -158,7 +160,7 @@ namespace Tests
         internal static string CategoryPages(System.Net.HttpListenerContext c)
         {
             var paths = new Dictionary<int, string> { { 23140, "オークション > ファッション" }, { 23176, "オークション > ファッション > 時計" },
-                { 23180, "オークション > ファッション > 時計 > 腕時計" }, { 23190, "オークション > ファッション > 時計 > 懐中時計" } };
+                { 23180, "オークション > ファッション > 時計 > 腕時計" }, { 23190, "オークション > ファッション > 時計 > 懐中時計" }, { 2084, "オークション" } };
             if (c.Request.Url.AbsolutePath.EndsWith(".csv")) return "ID,パス\r\n" + string.Concat(paths.Select(x => $"{x.Key},{x.Value}\r\n"));
             var path = paths[int.Parse(c.Request.QueryString["auccat"])].Split(new[] { " > " }, StringSplitOptions.None);
             var ids = new[] { 0, 23140, 23176, 23190 };

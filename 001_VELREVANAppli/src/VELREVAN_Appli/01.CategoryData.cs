@@ -181,8 +181,8 @@ namespace VELREVAN_Appli
 					var cols = full.Split('>');
 					var name = (cols.Length < 1 ? full : cols[cols.Length - 1]).Trim();
 					// Drops the name plus the two characters before it, i.e. the " >" separator;
-					// for "A > B" the parent is "A".
-					var parentName = full.Substring(0, full.Length - name.Length - 2).Trim();
+					// for "A > B" the parent is "A", and a top-level row with no separator has none.
+					var parentName = full.Substring(0, Math.Max(0, full.Length - name.Length - 2)).Trim();
 
 					// Rows are expected grouped by parent, so the page is only fetched when the
 					// parent path changes from the previous row.
