@@ -33,6 +33,8 @@ namespace Tests
             Assert.Equal((1, 5, 21), (a.Date.Month, a.Date.Day, a.Date.Hour));
             Assert.True(a.Date <= DateTime.Now);
             Assert.Equal((3, 2), (list[0].SearchID, list[0].SearchRev));
+            // 別に取得した同じオークションは同じものとして数える
+            Assert.Equal(2, new HashSet<AuctionData>(list.Concat(ResultData.GetDataList(client, YahooUrl, search)).Select(x => x.Auction)).Count);
             Assert.Empty(ResultData.GetDataList(client, YahooUrl + "none", search));
             Assert.Equal(0, ResultData.GetResult(client, YahooUrl + "none"));
         }

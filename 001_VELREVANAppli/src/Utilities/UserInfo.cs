@@ -117,9 +117,8 @@ namespace Utilities
 
         public override int GetHashCode()
         {
-            // This hash is per instance while Equals compares IDs, so equal users can land in
-            // different hash buckets.
-            return base.GetHashCode();
+            // Equals compares IDs without case, so the hash does too.
+            return StringComparer.CurrentCultureIgnoreCase.GetHashCode(ID ?? string.Empty);
         }
 
         public override string ToString()

@@ -100,7 +100,7 @@ namespace VELREVAN_Appli
 		//============================================================
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return Date.GetHashCode();
 		}
 
 		//============================================================

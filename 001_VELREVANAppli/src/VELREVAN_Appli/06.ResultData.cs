@@ -63,7 +63,7 @@ namespace VELREVAN_Appli
 		//============================================================
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return (AuctionID ?? string.Empty).GetHashCode() ^ SearchID ^ SearchRev;
 		}
 
 		//============================================================

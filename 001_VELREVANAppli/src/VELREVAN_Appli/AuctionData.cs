@@ -64,7 +64,7 @@ namespace VELREVAN_Appli
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return (AuctionID ?? String.Empty).GetHashCode();
 		}
 
 		public override string ToString()

@@ -174,13 +174,12 @@ namespace VELREVAN_Appli
 		{
 			var		td = obj as SearchData;
 			if (td == null) return false;
-			// Equality compares Name, URL and the generated address while GetHashCode stays
-			// reference-based, so equal instances can hash differently.
+			// Equality compares Name, URL and the generated address; GetHashCode uses Name and URL.
 			return String.Equals(Name, td.Name) && String.Equals(URL, td.URL) && String.Equals(GetUrl(), td.GetUrl());
 		}
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return (Name + URL).GetHashCode();
 		}
 		public override String ToString()
 		{
