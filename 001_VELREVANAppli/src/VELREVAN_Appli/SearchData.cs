@@ -279,10 +279,10 @@ namespace VELREVAN_Appli
 		public Boolean  CheckUrl()
 		{
 			String   url = URL;
-			// Paging parameters b and n are stripped and the result is written back to URL before
-			// the scheme check.
-			url = Regex.Replace(url, @"[\?&]b=\d+", "");
-			url = Regex.Replace(url, @"[\?&]n=\d+", "");
+			// Paging parameters b and n are stripped, keeping the "?" before what follows them, and
+			// the result is written back to URL before the scheme check.
+			url = Regex.Replace(url, @"&b=\d+|(?<=\?)b=\d+&?", "");
+			url = Regex.Replace(url, @"&n=\d+|(?<=\?)n=\d+&?", "");
 			return Regex.Match(URL = url, @"^http(s)?://.+?").Success;
 		}
 		public SearchData Clone()
