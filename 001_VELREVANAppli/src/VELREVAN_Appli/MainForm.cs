@@ -559,7 +559,7 @@ namespace VELREVAN_Appli
 						results.AddRange(ResultData.GetDataList(client, $"{url}&b={b}&n={PageSize}", search));
 					}
 				}
-				results = results.GroupBy(x => x.AuctionID).Select(x => x.First()).ToList();
+				results = results.Distinct().ToList();
 
 				// 落札者 (入札履歴)
 				for (var i = 0; i < results.Count; i++)
