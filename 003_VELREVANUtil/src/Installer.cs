@@ -52,7 +52,7 @@ namespace VELREVAN_Util
 
     public override void Install(IDictionary stateSaver)
     {
-      var que = "Install";
+      var method = "Install";
       // The inner try blocks let each step run even when an earlier one fails. This outer catch
       // handles what escapes them, such as a missing "dir" parameter making TrimEnd throw.
       try
@@ -64,21 +64,21 @@ namespace VELREVAN_Util
         // 共通ファイルの作成
 
         try { Utilities.CommonClass.Initialize(path); }
-        catch { ErrorList.Add(ShowMessage("共通ファイルの作成に失敗しました。", que)); }
+        catch { ErrorList.Add(ShowMessage("共通ファイルの作成に失敗しました。", method)); }
         
         // 共通ファイルの更新
 
         try { Utilities.CommonClass.Update(path); }
-        catch { ErrorList.Add(ShowMessage("共通ファイルの更新に失敗しました。", que)); }
+        catch { ErrorList.Add(ShowMessage("共通ファイルの更新に失敗しました。", method)); }
 
         // ユーザごとにファイルの更新
 
         try { Utilities.SettingClass.Update(path); }
-        catch { ErrorList.Add(ShowMessage("個人ファイルの更新に失敗しました。", que)); }
+        catch { ErrorList.Add(ShowMessage("個人ファイルの更新に失敗しました。", method)); }
       }
       catch (Exception ex)
       {
-        ErrorList.Add(ShowMessage(ex.Message, que));
+        ErrorList.Add(ShowMessage(ex.Message, method));
       }
       // Failures are only collected in ErrorList and never rethrown, so base.Install always runs
       // and these errors do not roll back the install.
@@ -108,17 +108,17 @@ namespace VELREVAN_Util
 
     public override void Rollback(IDictionary savedState)
     {
-      var que = "Rollback";
+      var method = "Rollback";
       try
       {
         // 共通ファイルの削除
 
         try { Utilities.CommonClass.DeleteFile(); }
-        catch { ErrorList.Add(ShowMessage("共通ファイルの削除に失敗しました。", que)); }
+        catch { ErrorList.Add(ShowMessage("共通ファイルの削除に失敗しました。", method)); }
       }
       catch (Exception ex)
       {
-        ErrorList.Add(ShowMessage(ex.Message, que));
+        ErrorList.Add(ShowMessage(ex.Message, method));
       }
       base.Rollback(savedState);
     }
@@ -133,7 +133,7 @@ namespace VELREVAN_Util
 
     public override void Uninstall(IDictionary savedState)
     {
-      var que = "Uninstall";
+      var method = "Uninstall";
       try
       {
         // Starts empty so a failed CopyFile leaves no names and the warning below is skipped.
@@ -142,12 +142,12 @@ namespace VELREVAN_Util
         // アンインストーラ等の作成
 
         try { usrNames = Utilities.CommonClass.CopyFile(); }
-        catch { ErrorList.Add(ShowMessage("「VELREVAN-Uninst.exe」の配置に失敗しました。", que)); }
+        catch { ErrorList.Add(ShowMessage("「VELREVAN-Uninst.exe」の配置に失敗しました。", method)); }
 
         // 共通ファイルの削除
 
         try { Utilities.CommonClass.DeleteFile(); }
-        catch { ErrorList.Add(ShowMessage("共通ファイルの削除に失敗しました。", que)); }
+        catch { ErrorList.Add(ShowMessage("共通ファイルの削除に失敗しました。", method)); }
 
         // 文字整形
 
@@ -161,12 +161,12 @@ namespace VELREVAN_Util
         // The warning appears only when at least one user's database remains.
         if (usrNames.Count > 0)
         {
-          ShowMessage(msg, que, MessageBoxIcon.Warning);
+          ShowMessage(msg, method, MessageBoxIcon.Warning);
         }
       }
       catch (Exception ex)
       {
-        ErrorList.Add(ShowMessage(ex.Message, que));
+        ErrorList.Add(ShowMessage(ex.Message, method));
       }
       base.Uninstall(savedState);
     }

@@ -19,14 +19,14 @@ namespace VELREVAN_Appli
 		static void Main()
 		{
 			Mutex    mutex = null;
-			Boolean  result = false;
+			Boolean  createdNew = false;
 			try
 			{
 				String   mn = "VELREVAN-Main";
-				// The named mutex is created owned; result is false when another instance already
+				// The named mutex is created owned; createdNew is false when another instance already
 				// holds it.
-				mutex = new Mutex(true, mn, out result);
-				if (!result)
+				mutex = new Mutex(true, mn, out createdNew);
+				if (!createdNew)
 				{
 					// Tries to bring the running window to the front by its title; any failure is
 					// ignored before showing the refusal.
@@ -41,7 +41,7 @@ namespace VELREVAN_Appli
 				Application.Run(form = new MainForm());
 			}
 			catch (Exception ex) { ShowMessage(ex.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error); }
-			finally { if (mutex != null) { if (result) { mutex.ReleaseMutex(); } mutex.Close(); } }
+			finally { if (mutex != null) { if (createdNew) { mutex.ReleaseMutex(); } mutex.Close(); } }
 		}
 		private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
 		{

@@ -11,11 +11,11 @@ namespace VELREVAN_Appli
 	{
 		#region プロパティ
 
-		private string mObject = string.Empty;
+		private string sortProperty = string.Empty;
 		private bool ascending = true;
 		private SortOrder order = SortOrder.Ascending;
 
-		public string SortProperty { get { return mObject; } set { mObject = value; } }
+		public string SortProperty { get { return sortProperty; } set { sortProperty = value; } }
 		public SortOrder SortDirection { get { return order; } set { order = value; } }
 
 		#endregion
@@ -36,8 +36,8 @@ namespace VELREVAN_Appli
 		//============================================================
 		private int CompareCore(QueryData x, QueryData y)
 		{
-			var a = x.GetValue(mObject);
-			var b = y.GetValue(mObject);
+			var a = x.GetValue(sortProperty);
+			var b = y.GetValue(sortProperty);
 
 			// Nulls sort before any value.
 			if (null == a && null == b) { return 0; }

@@ -57,11 +57,11 @@ namespace VELREVAN_Appli
 		/// Always 0 or a negative offset back to the week start; with Sunday as start and a
 		/// Wednesday date, (0 - 3 - 7) % 7 = -3.
 		/// </summary>
-		private int DayOfWeek { get { return (StartOfWeek - (int)Date.DayOfWeek - 7) % 7; } }
+		private int StartOffset { get { return (StartOfWeek - (int)Date.DayOfWeek - 7) % 7; } }
 		/// <summary>
 		/// The time of day is dropped so that all items of one week share the same start.
 		/// </summary>
-		private DateTime StartDate { get { var d = Date; d = d.AddDays(DayOfWeek); return d.Date; } }
+		private DateTime StartDate { get { var d = Date; d = d.AddDays(StartOffset); return d.Date; } }
 		private DateTime EndDate { get { return StartDate.AddDays(6); } }
 
 		#endregion

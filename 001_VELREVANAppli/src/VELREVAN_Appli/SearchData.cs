@@ -21,7 +21,7 @@ namespace VELREVAN_Appli
 		public int      StoreState { get; set; }
 		public static readonly String[] ItemArray  = new String[] { "すべて", "新品", "中古" };
 		public static readonly String[] StoreArray = new String[] { "すべて", "ストア", "個人" };
-		public String   Itemtext
+		public String   ItemText
 		{
 			// An out-of-range ItemState reads as the nearest label, e.g. 5 gives "中古" and -1 gives
 			// "すべて".

@@ -23,12 +23,12 @@ namespace ElveDor
         static void Main(string[] args)
         {
             System.Threading.Mutex mutex = null;
-            bool move = false;
+            bool createdNew = false;
             try
             {
                 string resource = "VELREVAN-Uninst";
-                mutex = new System.Threading.Mutex(true, resource, out move);
-                if (!move)
+                mutex = new System.Threading.Mutex(true, resource, out createdNew);
+                if (!createdNew)
                 {
                     // 既に起動していた時はメッセージを出して終了
                     Interaction.AppActivate(Program.Title);
@@ -55,7 +55,7 @@ namespace ElveDor
             {
                 if (mutex != null)
                 {
-                    if (move) { mutex.ReleaseMutex(); }
+                    if (createdNew) { mutex.ReleaseMutex(); }
                     mutex.Close();
                 }
             }

@@ -61,9 +61,9 @@ namespace Utilities
         public string GetTextLine(string separator)
         {
             List<string> list = new List<string>();
-            foreach (var pi in this.GetObjects())
+            foreach (var value in this.GetObjects())
             {
-                string text = string.Format("\"{0}\"", pi);
+                string text = string.Format("\"{0}\"", value);
                 list.Add(text);
             }
             return string.Join(separator, list.ToArray());

@@ -117,15 +117,15 @@ namespace Utilities
         /// </summary>
         public static int Update(string path)
         {
-            bool f = true;
+            bool result = true;
 
             var list = GetCommonList();
             foreach (var cc in list)
             {
                 cc.ProgramPath = path;
-                f &= cc.Serialize() > 0;
+                result &= cc.Serialize() > 0;
             }
-            if (!f) { throw new Exception(); }
+            if (!result) { throw new Exception(); }
 
             return 1;
         }
@@ -177,8 +177,8 @@ namespace Utilities
         /// </summary>
         public static int DeleteFile()
         {
-            int c = 0;
-            if (File.Exists(CommonClass.FilePath)) { File.Delete(CommonClass.FilePath); c++; }
+            int count = 0;
+            if (File.Exists(CommonClass.FilePath)) { File.Delete(CommonClass.FilePath); count++; }
 
             List<string> dirs = new List<string> { CommonClass.ProdDir, CommonClass.CompDir };
 
@@ -188,10 +188,10 @@ namespace Utilities
                 if (Directory.GetFiles(path, "*", SearchOption.AllDirectories).Length > 0) { continue; }
 
                 Directory.Delete(path, true);
-                c++;
+                count++;
             }
 
-            return c;
+            return count;
         }
 
         /// <summary>

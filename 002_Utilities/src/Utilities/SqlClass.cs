@@ -86,10 +86,10 @@ namespace Utilities
 
         public long ExecuteScalarNumber(string conn, string sql, params SqlParameter[] parameters)
         {
-            var str = ExecuteScalar(conn, sql, parameters);
+            var obj = ExecuteScalar(conn, sql, parameters);
             // Returns -1 when the query failed or returned NULL. A non-numeric value gives 0.
-            if (str is null) return -1;
-            long.TryParse(str.ToString(), out var lng);
+            if (obj is null) return -1;
+            long.TryParse(obj.ToString(), out var lng);
             return lng;
         }
 
