@@ -47,7 +47,7 @@ namespace Utilities
         /// <summary>
         /// 文字列で戻る
         /// </summary>
-        public string ExecuteScalarString(string sql) { string conn = this.connStr; return ExecuteScalarString(conn, sql); }
+        public string ExecuteScalarString(string sql) { return ExecuteScalarString(this.connStr, sql); }
         public string ExecuteScalarString(string conn, string sql)
         {
             // A failed query and a NULL result both come back as null here, so both yield an empty
@@ -60,7 +60,7 @@ namespace Utilities
         /// <summary>
         /// 数値で戻る
         /// </summary>
-        public long ExecuteScalarNumber(string sql) { string conn = this.connStr; return ExecuteScalarNumber(conn, sql); }
+        public long ExecuteScalarNumber(string sql) { return ExecuteScalarNumber(this.connStr, sql); }
         public long ExecuteScalarNumber(string conn, string sql)
         {
             Object val = ExecuteScalar(conn, sql);
@@ -74,7 +74,7 @@ namespace Utilities
         /// <summary>
         /// 数値又はnull
         /// </summary>
-        public object ExecuteScalar(string sql) { string conn = this.connStr; return ExecuteScalar(conn, sql); }
+        public object ExecuteScalar(string sql) { return ExecuteScalar(this.connStr, sql); }
         public object ExecuteScalar(string conn, string sql)
         {
             using (SqlConnection sqlConn = new SqlConnection(conn))
@@ -105,7 +105,7 @@ namespace Utilities
         /// <summary>
         /// 影響行数又はエラーの場合は-1
         /// </summary>
-        public int ExecuteNonQuery(string sql) { string conn = this.connStr; return ExecuteNonQuery(conn, sql); }
+        public int ExecuteNonQuery(string sql) { return ExecuteNonQuery(this.connStr, sql); }
         public int ExecuteNonQuery(string conn, string sql)
         {
             using (SqlConnection sqlConn = new SqlConnection(conn))
@@ -136,7 +136,7 @@ namespace Utilities
         /// <summary>
         /// DataTable
         /// </summary>
-        public DataTable SqlDataAdapterFill(string sql) { string conn = this.connStr; return SqlDataAdapterFill(conn, sql); }
+        public DataTable SqlDataAdapterFill(string sql) { return SqlDataAdapterFill(this.connStr, sql); }
         public DataTable SqlDataAdapterFill(string conn, string sql)
         {
             using (SqlConnection sqlConn = new SqlConnection(conn))
@@ -170,7 +170,7 @@ namespace Utilities
         /// <summary>
         /// コマンドライン外部コマンド
         /// </summary>
-        public string ExecCommand(string arg) { string cmd = exePath; return ExecCommand(cmd, arg); }
+        public string ExecCommand(string arg) { return ExecCommand(exePath, arg); }
         public string ExecCommand(string cmd, string arg)
         {
         Process proc =System.Diagnostics.Process.Start(new ProcessStartInfo

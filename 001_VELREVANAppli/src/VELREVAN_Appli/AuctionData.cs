@@ -176,8 +176,7 @@ namespace VELREVAN_Appli
 		/// </summary>
 		public AuctionData GetAuctionDetail(ExWebClient exWebClient)
 		{
-			var url = URL;
-			var text = exWebClient.DownloadText(url);
+			var text = exWebClient.DownloadText(URL);
 
 			var match = Regex.Match(text, "<h1.*?>[\r\n\\s]*(?<value>.+?)<span.*?>");
 			Title = match.Groups["value"].Value;

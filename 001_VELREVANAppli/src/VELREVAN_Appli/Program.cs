@@ -22,10 +22,9 @@ namespace VELREVAN_Appli
 			Boolean  createdNew = false;
 			try
 			{
-				String   mn = "VELREVAN-Main";
 				// The named mutex is created owned; createdNew is false when another instance already
 				// holds it.
-				mutex = new Mutex(true, mn, out createdNew);
+				mutex = new Mutex(true, "VELREVAN-Main", out createdNew);
 				if (!createdNew)
 				{
 					// Tries to bring the running window to the front by its title; any failure is

@@ -61,7 +61,7 @@ namespace VELREVAN_Appli
 		/// <summary>
 		/// The time of day is dropped so that all items of one week share the same start.
 		/// </summary>
-		private DateTime StartDate { get { var d = Date; d = d.AddDays(StartOffset); return d.Date; } }
+		private DateTime StartDate { get { return Date.AddDays(StartOffset).Date; } }
 		private DateTime EndDate { get { return StartDate.AddDays(6); } }
 
 		#endregion

@@ -22,9 +22,7 @@ namespace VELREVAN_Appli
         {
             get
             {
-                DateTime WorkDate = this.StartDate;
-                WorkDate = WorkDate.AddMonths(1);
-                return WorkDate.AddMilliseconds(-1);
+                return this.StartDate.AddMonths(1).AddMilliseconds(-1);
             }
         }
 

@@ -26,8 +26,7 @@ namespace ElveDor
             bool createdNew = false;
             try
             {
-                string resource = "VELREVAN-Uninst";
-                mutex = new System.Threading.Mutex(true, resource, out createdNew);
+                mutex = new System.Threading.Mutex(true, "VELREVAN-Uninst", out createdNew);
                 if (!createdNew)
                 {
                     // 既に起動していた時はメッセージを出して終了

@@ -63,8 +63,7 @@ namespace Utilities
             List<string> list = new List<string>();
             foreach (var value in this.GetObjects())
             {
-                string text = string.Format("\"{0}\"", value);
-                list.Add(text);
+                list.Add(string.Format("\"{0}\"", value));
             }
             return string.Join(separator, list.ToArray());
         }
@@ -101,11 +100,8 @@ namespace Utilities
         public static List<ColumnClass> GetColumnList(DataGridView dataGridView)
         {
             List<ColumnClass> list = new List<ColumnClass>();
-            DataGridViewColumn column;
-
-            foreach (DataGridViewColumn col in dataGridView.Columns)
+            foreach (DataGridViewColumn column in dataGridView.Columns)
             {
-                column = col;
                 ColumnClass cc = new ColumnClass()
                 {
                     Name = column.DataPropertyName,

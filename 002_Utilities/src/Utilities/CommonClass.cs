@@ -13,7 +13,7 @@ namespace Utilities
 {
     public class CommonClass
     {
-        public static string FileName => string.Format("VELREVAN-User({0}).xml", System.Environment.UserName, ".xml");
+        public static string FileName => string.Format("VELREVAN-User({0}).xml", System.Environment.UserName);
         public static string FilePath => Path.Combine(ProdDir, FileName);
         public static bool IsFirst => !File.Exists(FilePath);
 
@@ -46,10 +46,7 @@ namespace Utilities
 
         public static bool CheckDirectory()
         {
-            bool a = Directory.Exists(CompDir);
-            bool b = Directory.Exists(ProdDir);
-
-            return a && b;
+            return Directory.Exists(CompDir) && Directory.Exists(ProdDir);
         }
 
         public static void CreateDirectory(string dir)

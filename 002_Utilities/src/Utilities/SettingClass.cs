@@ -451,8 +451,7 @@ namespace Utilities
             public string GetConnMaster()
             {
                 // SQLサーバー (SQL Server LocalDB)
-                var mast = $@"Server=(localdb)\{Instance};Integrated Security=True;Connect Timeout={ConnectTimeout};Database=master;";
-                return mast;
+                return $@"Server=(localdb)\{Instance};Integrated Security=True;Connect Timeout={ConnectTimeout};Database=master;";
             }
 
             /// <summary>
@@ -462,8 +461,7 @@ namespace Utilities
             {
                 // Unlike the master string, this one carries every DatabaseClass option and the
                 // catalog name.
-                var dest = $"Data Source=(localdb)\\{Instance};Initial Catalog={Catalog};Integrated Security={IntegratedSecurity};Connect Timeout={ConnectTimeout};Encrypt={Encrypt};TrustServerCertificate={TrustServerCertificate};ApplicationIntent={ApplicationIntent};MultiSubnetFailover={MultiSubnetFailover}";
-                return dest;
+                return $"Data Source=(localdb)\\{Instance};Initial Catalog={Catalog};Integrated Security={IntegratedSecurity};Connect Timeout={ConnectTimeout};Encrypt={Encrypt};TrustServerCertificate={TrustServerCertificate};ApplicationIntent={ApplicationIntent};MultiSubnetFailover={MultiSubnetFailover}";
             }
         }
 

@@ -66,8 +66,7 @@ namespace Utilities
 
         public string ExecuteScalarString(string sql, params SqlParameter[] parameters)
         {
-            var conn = connStr;
-            return ExecuteScalarString(conn, sql, parameters);
+            return ExecuteScalarString(connStr, sql, parameters);
         }
 
         public string ExecuteScalarString(string conn, string sql, params SqlParameter[] parameters)
@@ -80,8 +79,7 @@ namespace Utilities
 
         public long ExecuteScalarNumber(string sql, params SqlParameter[] parameters)
         {
-            var conn = connStr;
-            return ExecuteScalarNumber(conn, sql, parameters);
+            return ExecuteScalarNumber(connStr, sql, parameters);
         }
 
         public long ExecuteScalarNumber(string conn, string sql, params SqlParameter[] parameters)
@@ -95,8 +93,7 @@ namespace Utilities
 
         public object ExecuteScalar(string sql, params SqlParameter[] parameters)
         {
-            var conn = connStr;
-            return ExecuteScalar(conn, sql, parameters);
+            return ExecuteScalar(connStr, sql, parameters);
         }
 
         public object ExecuteScalar(string conn, string sql, params SqlParameter[] parameters)
@@ -128,8 +125,7 @@ namespace Utilities
 
         public int ExecuteNonQuery(string sql, params SqlParameter[] parameters)
         {
-            var conn = connStr;
-            return ExecuteNonQuery(conn, sql, parameters);
+            return ExecuteNonQuery(connStr, sql, parameters);
         }
 
         public int ExecuteNonQuery(string conn, string sql, params SqlParameter[] parameters)
@@ -162,8 +158,7 @@ namespace Utilities
 
         public DataTable SqlDataAdapterFill(string sql, params SqlParameter[] parameters)
         {
-            var conn = connStr;
-            return SqlDataAdapterFill(conn, sql, parameters);
+            return SqlDataAdapterFill(connStr, sql, parameters);
         }
 
         public DataTable SqlDataAdapterFill(string conn, string sql, params SqlParameter[] parameters)
@@ -201,8 +196,7 @@ namespace Utilities
 
         public string ExecCommand(string arg)
         {
-            var cmd = exePath;
-            return ExecCommand(cmd, arg);
+            return ExecCommand(exePath, arg);
         }
 
         public string ExecCommand(string cmd, string arg)
@@ -223,10 +217,7 @@ namespace Utilities
 
             // The wait is ConnectTimeout seconds, 30000 ms by default. The output is returned
             // whether or not the process has exited.
-            var milliseconds = Database.ConnectTimeout * 1000;
-            p.WaitForExit(milliseconds);
-
-            p.Dispose();
+            p.WaitForExit(Database.ConnectTimeout * 1000);
 
             // The utility's lines end with CR CR LF; they are normalized to LF.
             str = str.Replace("\r\r\n", "\n"); // CR-CR-LF → LF

@@ -160,7 +160,7 @@ namespace Utilities
             }
 
             //显示
-            float fadeOut = (float)Math.Max(0, Math.Min(1.0f, (stepMax - stepCount) / 100.0f));
+            float fadeOut = Math.Max(0, Math.Min(1.0f, (stepMax - stepCount) / 100.0f));
 
             BitmapData bd = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format8bppIndexed);
             var bits = new byte[bitmap.Width * bitmap.Height];
@@ -170,14 +170,14 @@ namespace Utilities
             int d = (kWaveGrid * kWaveGrid) / 4;
             for (int i = 0; i < bits.Length; i++)
             {
-                float pr = (float)_u_cur[d + i];
+                float pr = _u_cur[d + i];
                 // Amplitude is scaled by brightValue and clamped to 0–255 before truncation to a
                 // byte.
                 float prf = Math.Max(0, Math.Min(255, pr * brightValue * fadeOut));
                 byte pri = (byte)prf;
                 // With invColor the gray levels are inverted, so still water shows white instead
                 // of black.
-                bits[i] = (invColor) ? (byte)(255 - pri) : (byte)(pri);
+                bits[i] = (invColor) ? (byte)(255 - pri) : pri;
             }
             Marshal.Copy(bits, 0, bd.Scan0, bits.Length);
             bitmap.UnlockBits(bd);
@@ -193,7 +193,7 @@ namespace Utilities
             }
 
             //显示
-            float fadeOut = (float)Math.Max(0, Math.Min(1.0f, (stepMax - stepCount) / 100.0f));
+            float fadeOut = Math.Max(0, Math.Min(1.0f, (stepMax - stepCount) / 100.0f));
 
             // カラーは 32bpp のビットマップに描く (8bpp のグレーのパレットには色が残らない)
             if (colorBitmap == null) colorBitmap = new Bitmap(bitmap.Width, bitmap.Height, PixelFormat.Format32bppArgb);
@@ -205,7 +205,7 @@ namespace Utilities
             // The bytes are written in B,G,R,A order, the memory layout of 32bpp ARGB pixels.
             for (int i = 0; i < bits.Length; i += 4) // B,G,R,A
             {
-                float pr = (float)_u_cur[d + (i / 4)];
+                float pr = _u_cur[d + (i / 4)];
                 float prf = Math.Max(0, Math.Min(255, pr * brightValue * fadeOut));
                 // The clamped level becomes an HSV value from 0 to 1, while the hue and saturation
                 // come from the system caption color.
