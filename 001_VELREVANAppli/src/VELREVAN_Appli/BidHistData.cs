@@ -240,7 +240,7 @@ namespace VELREVAN_Appli
 
 			// The detail fetch runs in parallel on its own client copy so it overlaps the history
 			// download.
-			var data2Task = System.Threading.Tasks.Task.Run(() => auction.GetAuctionDetail(new ExWebClient(exWebClient)));
+			var detailTask = System.Threading.Tasks.Task.Run(() => auction.GetAuctionDetail(new ExWebClient(exWebClient)));
 
 			#endregion 非同期で入る履歴ではない情報
 
@@ -281,7 +281,7 @@ namespace VELREVAN_Appli
 
 			// Waiting here keeps the detail fetch finished before the list is returned, and its
 			// exceptions are raised here.
-			data2Task.Wait();
+			detailTask.Wait();
 			
 			#endregion 履歴ではない情報待ち
 

@@ -22,8 +22,8 @@ namespace VELREVAN_Appli
 			Boolean  createdNew = false;
 			try
 			{
-				// The named mutex is created owned; createdNew is false when another instance already
-				// holds it.
+				// The named mutex is created owned; createdNew is false when another instance
+				// already holds it.
 				mutex = new Mutex(true, "VELREVAN-Main", out createdNew);
 				if (!createdNew)
 				{
